@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PopUpWindow : MonoBehaviour {
+
+    public GameObject OkButton;
+}
