@@ -200,6 +200,12 @@ public static class Game
         s.AppendLine("stock: coins " + c.MyCoin + ", hint " + c.MyHint + ", bomb " + c.MyBomb + ", refresh " + c.MyRefresh + ", add-time " + c.MyAddTime
             + "; current level " + c.CurrentLevel + ", mode " + c.CurrentMode + ", max levels " + c.MaxLevelMode1 + "/" + c.MaxLevelMode2 + "/" + c.MaxLevelMode3);
         if (SceneManager.GetActiveScene().name == "Playground" && LevelData.MapType != null) s.Append(Board());
+        foreach (ToolBar bar in Engine.FindAll<ToolBar>()) s.AppendLine("toolbar: hint " + bar.HintNumber + ", bomb " + bar.BombNumber + ", refresh " + bar.RefreshNumber
+            + "; mask " + (Playground.Instance.Mask.enabled ? "on" : "off") + ", store showing: " + Playground.Instance.IsShowingStorePage);
+        foreach (MainMenu menu in Engine.FindAll<MainMenu>()) s.AppendLine("main menu: page " + menu.currentPage + ", lotto done on: " + PlayerPrefs.GetString("LottoDate", "never"));
+        GameObject store = GameObject.Find("StoreBack");
+        if (store != null) s.AppendLine("store: prop panel at " + store.transform.Find("BuyPropPanel").position + ", coin panel at " + store.transform.Find("BuyCoinPanel").position
+            + (store.transform.Find("SupportNot") != null ? "; SupportNot shown under StoreBack" : string.Empty));
         foreach (SpinWheel wheel in Engine.FindAll<SpinWheel>()) s.AppendLine(Wheel(wheel));
         foreach (UIEquipmentSlot slot in Engine.FindAll<UIEquipmentSlot>())
             s.AppendLine("slot " + slot.slot + ": " + Item(slot.equipment.GetItem(slot.slot)));
