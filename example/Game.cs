@@ -187,7 +187,7 @@ public static class Game
         List<LevelElement> levels = Engine.FindAll<LevelElement>().OrderBy(l => l.level).ToList();
         foreach (UILabel label in Engine.FindAll<UILabel>())
         {
-            if (label.enabled && label.GetComponent<LevelElement>() == null && !levels.Exists(l => l.LevelLabel == label))
+            if (label.enabled && Visible(label.transform) && !levels.Exists(l => l.LevelLabel == label))
                 s.AppendLine("label " + label.name + ": " + label.text.Replace("\r\n", " / "));
         }
         if (levels.Count > 0) s.AppendLine(Levels(levels));
@@ -206,6 +206,7 @@ public static class Game
         GameObject store = GameObject.Find("StoreBack");
         if (store != null) s.AppendLine("store: prop panel at " + store.transform.Find("BuyPropPanel").position + ", coin panel at " + store.transform.Find("BuyCoinPanel").position
             + (store.transform.Find("SupportNot") != null ? "; SupportNot shown under StoreBack" : string.Empty));
+        foreach (FailedPanel panel in Engine.FindAll<FailedPanel>()) s.AppendLine("failed panel: buttons at scale " + panel.transform.Find("Buttons").localScale.x);
         foreach (SpinWheel wheel in Engine.FindAll<SpinWheel>()) s.AppendLine(Wheel(wheel));
         foreach (UIEquipmentSlot slot in Engine.FindAll<UIEquipmentSlot>())
             s.AppendLine("slot " + slot.slot + ": " + Item(slot.equipment.GetItem(slot.slot)));
@@ -213,6 +214,13 @@ public static class Game
         if (player != null) s.AppendLine("held item: " + Item(UIItemSlot.heldItem) + "; EquipItems on the player: " + (player.GetComponent<EquipItems>() != null ? "yes" : "gone"));
         foreach (LeaderBoardsManager manager in Engine.FindAll<LeaderBoardsManager>()) s.Append(Leaders(manager));
         return s.ToString();
+    }
+
+    /// <summary>On the first camera's screen, and not scaled away.</summary>
+    private static bool Visible(Transform t)
+    {
+        Vector3 p = Camera.allCameras[0].WorldToScreenPoint(t.position);
+        return t.lossyScale.x != 0 && p.x >= 0 && p.x <= Screen.width && p.y >= 0 && p.y <= Screen.height;
     }
 
     private static string Levels(List<LevelElement> levels)
