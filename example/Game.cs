@@ -212,6 +212,8 @@ public static class Game
             s.AppendLine("slot " + slot.slot + ": " + Item(slot.equipment.GetItem(slot.slot)));
         GameObject player = GameObject.Find("Player");
         if (player != null) s.AppendLine("held item: " + Item(UIItemSlot.heldItem) + "; EquipItems on the player: " + (player.GetComponent<EquipItems>() != null ? "yes" : "gone"));
+        foreach (GameObject ui in Engine.AllObjects().FindAll(o => o.name == "UIController" || o.name == "Canvas")) s.AppendLine(ui.name + ": " + (ui.activeSelf ? "shown" : "hidden"));
+        if (LeaderBoardsManager.Instance != null && !LeaderBoardsManager.Instance.gameObject.activeSelf) s.AppendLine("leaderboard: closed");
         foreach (LeaderBoardsManager manager in Engine.FindAll<LeaderBoardsManager>()) s.Append(Leaders(manager));
         return s.ToString();
     }

@@ -241,14 +241,37 @@ namespace UnityEngine
             foreach (Component c in original.components)
             {
                 if (c is Transform) continue;
-                Component clone = (Component)c.Clone();
-                clone.awoken = false;
-                clone.started = false;
+                Component clone = Clone(c);
                 go.Attach(clone);
                 map[c] = clone;
             }
             foreach (Transform child in original.transform.children) Copy(child.gameObject, go.transform, map);
             return go;
+        }
+
+        /// <summary>
+        /// The engine's own components are copied whole; a script keeps its field initializers and
+        /// gets only what Unity serializes: public fields and [SerializeField] private ones.
+        /// </summary>
+        private static Component Clone(Component c)
+        {
+            Type type = c.GetType();
+            if (type.Assembly == typeof(Engine).Assembly)
+            {
+                Component copy = (Component)c.Clone();
+                copy.awoken = copy.started = false;
+                return copy;
+            }
+            Component clone = (Component)Activator.CreateInstance(type, true);
+            ((Behaviour)clone).enabled = ((Behaviour)c).enabled;
+            for (Type t = type; t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    if ((f.IsPublic && !f.IsNotSerialized) || f.IsDefined(typeof(SerializeField))) f.SetValue(clone, f.GetValue(c));
+                }
+            }
+            return clone;
         }
 
         internal static void Destroy(Object obj, float t)
