@@ -209,7 +209,7 @@ public static class Game
         foreach (FailedPanel panel in Engine.FindAll<FailedPanel>()) s.AppendLine("failed panel: buttons at scale " + panel.transform.Find("Buttons").localScale.x);
         foreach (SpinWheel wheel in Engine.FindAll<SpinWheel>()) s.AppendLine(Wheel(wheel));
         foreach (UIEquipmentSlot slot in Engine.FindAll<UIEquipmentSlot>())
-            s.AppendLine("slot " + slot.slot + ": " + Item(slot.equipment.GetItem(slot.slot)));
+            s.AppendLine("slot " + slot.slot + ": " + Item(slot.equipment == null ? null : slot.equipment.GetItem(slot.slot)));
         GameObject player = GameObject.Find("Player");
         if (player != null) s.AppendLine("held item: " + Item(UIItemSlot.heldItem) + "; EquipItems on the player: " + (player.GetComponent<EquipItems>() != null ? "yes" : "gone"));
         foreach (GameObject ui in Engine.AllObjects().FindAll(o => o.name == "UIController" || o.name == "Canvas")) s.AppendLine(ui.name + ": " + (ui.activeSelf ? "shown" : "hidden"));
