@@ -80,7 +80,7 @@ namespace UnityEngine
         {
             foreach (GameObject go in AllObjects())
             {
-                foreach (Component c in go.components) { if (c.GetType().Name == "iTween") return true; }
+                foreach (Component c in go.components) { if (c is iTween) return true; }
             }
             return coroutines.Count > 0 || destroys.Count > 0 || loads.Exists(op => op.allowSceneActivation);
         }
