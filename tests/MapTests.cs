@@ -62,6 +62,12 @@ public class MapTests
         Load(2, 3, "screen:1080x2340");
         Assert.Equal(168 * 0.88f, LevelData.FruitSize);
         Assert.Equal(LevelData.XMax / 2f * -LevelData.FruitSize + LevelData.FruitSize / 2, LevelData.XOffset);
+        Load(1, 8);
+        Assert.Equal(190, LevelData.FruitSize);
+
+        Load(2, 3, "screen:1536x2048");
+        Assert.Equal(3, LevelData.CurrentLevel);
+        Assert.Equal(9 / 2f * -168 + 168 / 2f - 50, LevelData.YOffset);
     }
 
     [Fact]
@@ -71,9 +77,5 @@ public class MapTests
         Assert.Equal(1, LevelData.CurrentLevel);
         Assert.Equal(GameMode.Easy, LevelData.GameMode);
         Assert.Equal(4, LevelData.XMax);
-
-        Load(2, 3, "screen:1536x2048");
-        Assert.Equal(1, LevelData.CurrentLevel);
-        Assert.Equal(-285 - 50, LevelData.YOffset);
     }
 }
