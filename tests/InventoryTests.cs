@@ -80,7 +80,10 @@ public class InventoryTests
         Assert.Same(sword, Equipment().GetItem(InvBaseItem.Slot.Weapon));
         Assert.Equal("Sword", Slot("SlotWeapon").label.text);
 
-        Session.Then("tap:SlotWeapon");
+        Session.Then("tap:SlotWeapon", "tap:SlotShield");
+        Assert.Same(sword, UIItemSlot.heldItem);
+        Assert.Null(Equipment().GetItem(InvBaseItem.Slot.Shield));
+
         Slot("SlotHead").equipment = null;
         Session.Then("tap:SlotHead");
         Assert.Same(sword, UIItemSlot.heldItem);

@@ -68,9 +68,11 @@ public class InvEquipment : MonoBehaviour
         return Replace(item.baseItem.slot, item);
     }
 
-    /// <summary>Puts the item (or nothing) in the slot and returns what was there.</summary>
+    /// <summary>Puts the item (or nothing) in the slot and returns what was there; an item made for
+    /// another slot is refused: it is returned and the slot stays as it was.</summary>
     public InvGameItem Replace(InvBaseItem.Slot slot, InvGameItem item)
     {
+        if (item != null && item.baseItem.slot != slot) return item;
         InvGameItem previous = GetItem(slot);
         if (item == null) equipped.Remove(slot);
         else equipped[slot] = item;
