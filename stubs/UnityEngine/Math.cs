@@ -106,8 +106,6 @@ namespace UnityEngine
     {
         private static System.Random random = new System.Random();
 
-        public static void InitState(int seed) { random = new System.Random(seed); }
-
         /// <summary>The maximum is excluded.</summary>
         public static int Range(int min, int max) { return max <= min ? min : random.Next(min, max); }
 

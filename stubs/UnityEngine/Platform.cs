@@ -42,12 +42,6 @@ namespace UnityEngine
         public static void ReleaseMouse() { mouseDown = false; }
         public static void SetKey(KeyCode key, bool down) { if (down) keys.Add(key); else keys.Remove(key); }
 
-        public static void SetTouches(params Vector2[] positions)
-        {
-            touches.Clear();
-            foreach (Vector2 p in positions) touches.Add(new Touch { position = p });
-        }
-
         internal static void Reset()
         {
             touches.Clear();
