@@ -118,7 +118,7 @@ public static class Game
             case "swipe": Swipe(float.Parse(part[1])); break;
             case "key":
                 Input.SetKey(KeyCode.Escape, true);
-                Engine.Frame();
+                Engine.Run(0.1f);
                 Input.SetKey(KeyCode.Escape, false);
                 break;
             case "wait": Engine.Run(float.Parse(part[1])); break;

@@ -23,6 +23,7 @@ public class LevelData {
     public static GameMode GameMode;
 
     private static bool IsPad;
+    private static float UnshrunkFruitSize;
 
     public static void LoadDataFromLocal(int currentLevel) {
         // Ten levels share one map file, so levels 1-10 read section 1 and level 11 reads section
@@ -79,6 +80,9 @@ public class LevelData {
 
         int currentSequence = 0;
         AddNumber = 0;
+        // A level with no FS line and no 6-wide board keeps the previous level's size, before
+        // its full-screen shrink.
+        FruitSize = UnshrunkFruitSize;
 
 
         foreach (string rawRecord in records)
@@ -283,6 +287,7 @@ public class LevelData {
         }
 
         // Full-screen layouts shrink every tile by 12%, e.g. 180 becomes 158.4.
+        UnshrunkFruitSize = FruitSize;
         if (Config.SharedConfig.IsFullScreen)
         {
             FruitSize *= 0.88f;

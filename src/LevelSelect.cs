@@ -407,9 +407,9 @@ public class LevelSelect : MonoBehaviour
 
         iTween.MoveTo(LevelsBack, new Vector3(-currentPage * pageWidth, 0, 0), 0.8f);
 
-        // Short or near-stationary touches count as taps; the distance is in world units, so 20
-        // allows a fairly wide drift.
-        if(Time.time - touchBeginTime < 0.1f || (pos.y - lastYPos) * (pos.y - lastYPos)+((pos.x - lastXPos)*(pos.x-lastXPos))< 20 * 20) {
+        // Short or near-stationary touches count as taps; the distance is in world units, so 0.2
+        // allows a drift of 20 pixels on a 1920-pixel-high screen, far less than a page turn.
+        if(Time.time - touchBeginTime < 0.1f || (pos.y - lastYPos) * (pos.y - lastYPos)+((pos.x - lastXPos)*(pos.x-lastXPos))< 0.2f * 0.2f) {
             HandleClickLevel(pos);
             
         }

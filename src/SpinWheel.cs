@@ -190,6 +190,8 @@ public class SpinWheel : MonoBehaviour {
 				break;
 			
 		}
+		// Claimed: a second tap before the wheel closes finds no prize to credit.
+		prizeIndex=7;
 		 
 		StartCoroutine(Close());
 	}

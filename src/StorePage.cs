@@ -67,7 +67,7 @@ public class StorePage : MonoBehaviour
 				touchPosition=new Vector2(tPosition.x,Input.mousePosition.y);
 			}
 		}
-        if (Input.GetKey(KeyCode.Escape))
+        if (Input.GetKeyDown(KeyCode.Escape))
         {
             StartCoroutine(GoBack());
             return;
@@ -75,11 +75,11 @@ public class StorePage : MonoBehaviour
         else if (touchPosition != Vector2.zero)
         {
             if(lastTouchCount == 0){
-                if(PopUp!=null){
+                if(PopUp!=null || goSupportNot!=null){
                     Vector3 screenPosition = MainCamera.ScreenToWorldPoint(touchPosition);
                     var hit = Physics2D.Raycast(screenPosition, Vector2.zero);
                     lastTouchCount = Input.touchCount;
-                    if(hit && hit.transform.gameObject==PopUp.OkButton){
+                    if(hit && PopUp!=null && hit.transform.gameObject==PopUp.OkButton){
                         SoundEffect.Instance.PlaySound(SoundEffect.Click, 0);
                         
                         iTween.ScaleBy(PopUp.OkButton, new Vector3(1.1f, 1.1f, 1.1f), 0.3f);
@@ -181,6 +181,9 @@ public class StorePage : MonoBehaviour
     }
     
 	public IEnumerator GoBack(){
+		// Only the first back press or home tap leaves, so bought props reach the toolbar once.
+		if(!Valid) yield break;
+		Valid = false;
 		yield return new WaitForSeconds(0.8f);
         Valid = false;
         GameObject goToolbar=GameObject.Find("ToolBar");
@@ -291,11 +294,11 @@ public class StorePage : MonoBehaviour
 	
 	public void ShowCoinNotEnough(){
 		if(Config.SharedConfig.SupportIAP){
-			MobileNativePopups.OpenAlertDialog("金币不足", "您的金币不足，你可以去金币商店去购买金币。", "好的", () => { 
+			MobileNativePopups.OpenAlertDialog(Config.SharedConfig.IsChinese?"金币不足":"Not enough coins", Config.SharedConfig.IsChinese?"您的金币不足，你可以去金币商店去购买金币。":"You don't have enough coins. You can buy coins in the coin store.", Config.SharedConfig.IsChinese?"好的":"OK", () => { 
 				 StartCoroutine(GoBuyCoinPanel());
 			});
 		}else{
-			MobileNativePopups.OpenAlertDialog("金币不足", "您的金币不足，请赚取更多金币后再来购买道具！游戏通关、抽奖都可以获得金币哦...", "好的", () => { 
+			MobileNativePopups.OpenAlertDialog(Config.SharedConfig.IsChinese?"金币不足":"Not enough coins", Config.SharedConfig.IsChinese?"您的金币不足，请赚取更多金币后再来购买道具！游戏通关、抽奖都可以获得金币哦...":"You don't have enough coins. Clear levels or spin the lucky wheel to earn more, then come back!", Config.SharedConfig.IsChinese?"好的":"OK", () => { 
 				
 			});
 		}

@@ -89,6 +89,9 @@ public class LeaderBoardTests
         Assert.Equal(new[] { "1", "P9", "900" }, Row("LeaderLayout_OnlinePanel", "Item1"));
         Assert.Equal(new[] { "8", "P3", "300" }, Row("LeaderLayout_OnlinePanel", "Item8"));
         Assert.Equal(new[] { "5", Player(), "500" }, Row("LeaderLayout_OnlinePanel", "NinthItem"));
+        for (int i = 1; i <= 100; i++) OtherPlayer("PopStar", "Q" + i, 1000);
+        Session.Then("tap:Toggle_Online");
+        Assert.Equal(new[] { "105", Player(), "500" }, Row("LeaderLayout_OnlinePanel", "NinthItem"));
 
         Session.Then("tap:Close", "board:Boing", "tap:Toggle_Online");
         Assert.Equal("", Row("LeaderLayout_OnlinePanel", "Item1")[1]);

@@ -92,6 +92,16 @@ public class LevelTests
 
         Session.Play("progress:100:", "levels", "tap:PageRight", "swipe:-6");
         Assert.Equal("5/5", Label("PageIndicator"));
+
+        Session.Play("progress:21:", "levels");
+        Input.PressMouse(Camera.allCameras[0].WorldToScreenPoint(Level(21).transform.position));
+        Engine.Run(0.2f);
+        Input.MoveMouse(Camera.allCameras[0].WorldToScreenPoint(Level(23).transform.position));
+        Engine.Run(0.2f);
+        Input.ReleaseMouse();
+        Session.Then("wait:1");
+        Assert.Equal("LevelSelect", SceneManager.GetActiveScene().name);
+        Assert.Equal("1/5", Label("PageIndicator"));
     }
 
     [Fact]

@@ -27,11 +27,13 @@ public class StoreTests
         Assert.DoesNotContain("alert", output);
 
         output = Session.Then("tap:btnBuyHint");
-        Assert.Contains("alert: 金币不足 | 您的金币不足，请赚取更多金币", output);
+        Assert.Contains("alert: Not enough coins | You don't have enough coins. Clear levels", output);
         Assert.Equal(1, c.MyHint);
 
         Session.Then("tap:storeBar");
         Assert.NotNull(GameObject.Find("StoreBack").transform.Find("SupportNot"));
+        Session.Then("tap:SupportNot");
+        Assert.Null(GameObject.Find("SupportNot"));
     }
 
     [Fact]
@@ -55,7 +57,7 @@ public class StoreTests
 
         c.SupportIAP = true;
         string output = Session.Then("tap:btnBuyHint");
-        Assert.Contains("您的金币不足，你可以去金币商店去购买金币。", output);
+        Assert.Contains("You can buy coins in the coin store.", output);
         Assert.Equal(-12, X("BuyPropPanel"));
         Assert.Equal(0, X("BuyCoinPanel"));
     }
@@ -119,6 +121,11 @@ public class StoreTests
         Assert.Equal("1", GameObject.Find("AddTimeLabel").GetComponent<UILabel>().text);
         Assert.False(Playground.Instance.Mask.enabled);
         Assert.False(Playground.Instance.IsShowingStorePage);
+        Session.Then("store", "tap:btnBuyBomb");
+        Game.Tap("btnHomeStore");
+        Game.Tap("btnHomeStore");
+        Session.Then("wait:1");
+        Assert.Equal(2, bar.BombNumber);
 
         string[] opened = { "booster 1", "booster 2", "booster 3", "booster 4", "no moves or time popup" };
         for (int n = 1; n <= 5; n++)

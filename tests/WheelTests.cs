@@ -70,6 +70,7 @@ public class WheelTests
             Assert.Equal(i == 7 ? 15 : 0, Wheel().BtnGetPrize.transform.position.x);
             Assert.Equal(3, Wheel().transform.Find("Wheel").Find("Prize" + (i + 1)).localScale.x);
             Wheel().GetPrize();
+            Wheel().GetPrize();
             Assert.Equal(rewards[i], Stock());
         }
     }

@@ -102,8 +102,8 @@ namespace LeaderBoards
                     return newLeaderList;
                 }
 
-                //大于8并且新数据小于List中所有数据，返回旧数据
-                if (newLeader != null && newLeaderList.Count > 8 && Leader_Local.Compare(newLeader, newLeaderList[newLeaderList.Count - 1]))
+                //大于9并且新数据小于List中所有数据，返回旧数据
+                if (newLeader != null && newLeaderList.Count > 9 && Leader_Local.Compare(newLeader, newLeaderList[newLeaderList.Count - 1]))
                 {
                     newLeaderList.Remove(newLeader);
                     Debug.Log("新数据比排行榜上得所有分数都小返回原排行榜");

@@ -101,7 +101,7 @@ namespace LeaderBoards
                         return;
                     }
                     Debug.Log(r.results.Count);
-                    this.transform.Find("NinthItem").GetComponent<LeaderItem>().SetLeaderItemValues(Convert.ToInt32(r.results.Count.ToString()) + 1);
+                    this.transform.Find("NinthItem").GetComponent<LeaderItem>().SetLeaderItemValues(Convert.ToInt32(r.count.ToString()) + 1);
                 });
             });
         }

@@ -146,9 +146,10 @@ namespace cn.bmob.api
             if (!tables.TryGetValue(tableName, out List<Dictionary<string, object>> rows)) { callback(null, NotFound(tableName, null)); return; }
             List<Dictionary<string, object>> found = rows.FindAll(r => query.greaterField == null || Number(r, query.greaterField) > Convert.ToInt64(query.greaterThan.ToString()));
             if (query.orderField != null) found.Sort((a, b) => Number(b, query.orderField).CompareTo(Number(a, query.orderField)));
+            int count = found.Count;
             if (found.Count > query.limit) found.RemoveRange(query.limit, found.Count - query.limit);
             List<T> results = found.ConvertAll(Read<T>);
-            callback(new QueryCallbackData<T> { results = results, count = query.count ? results.Count : 0 }, null);
+            callback(new QueryCallbackData<T> { results = results, count = query.count ? count : 0 }, null);
         }
 
         private static Dictionary<string, object> Row(string tableName, string objectId)

@@ -18,7 +18,7 @@ namespace UnityEngine
     public static class Input
     {
         private static readonly List<Touch> touches = new List<Touch>();
-        private static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
+        private static readonly Dictionary<KeyCode, int> keys = new Dictionary<KeyCode, int>();
         private static bool mouseDown;
         private static int pressFrame = -1;
 
@@ -28,7 +28,8 @@ namespace UnityEngine
         public static Touch GetTouch(int index) { return touches[index]; }
         public static bool GetMouseButton(int button) { return button == 0 && mouseDown; }
         public static bool GetMouseButtonDown(int button) { return GetMouseButton(button) && pressFrame == Engine.frameCount; }
-        public static bool GetKey(KeyCode key) { return keys.Contains(key); }
+        public static bool GetKey(KeyCode key) { return keys.ContainsKey(key); }
+        public static bool GetKeyDown(KeyCode key) { return keys.TryGetValue(key, out int frame) && frame == Engine.frameCount; }
 
         /// <summary>Host: the mouse is pressed from the next frame on, at the screen point.</summary>
         public static void PressMouse(Vector3 position)
@@ -40,7 +41,13 @@ namespace UnityEngine
 
         public static void MoveMouse(Vector3 position) { mousePosition = position; }
         public static void ReleaseMouse() { mouseDown = false; }
-        public static void SetKey(KeyCode key, bool down) { if (down) keys.Add(key); else keys.Remove(key); }
+
+        /// <summary>Host: a key goes down from the next frame on, or up.</summary>
+        public static void SetKey(KeyCode key, bool down)
+        {
+            if (!down) keys.Remove(key);
+            else if (!keys.ContainsKey(key)) keys[key] = Engine.frameCount + 1;
+        }
 
         internal static void Reset()
         {
