@@ -192,35 +192,35 @@ public class LevelSelect : MonoBehaviour
 
             GameObject go = Instantiate(Resources.Load("Prefabs/LevelElement")) as GameObject;
             go.name = "level" + (i + 1);
-            LevelElement levs = go.GetComponent<LevelElement>();
+            LevelElement levelElement = go.GetComponent<LevelElement>();
 
-            bool locked2 = i + 1 > maxLevelForThisMode;
-            levs.locked = locked2;
-            levs.level = i + 1;
-            if (!locked2) {
+            bool locked = i + 1 > maxLevelForThisMode;
+            levelElement.locked = locked;
+            levelElement.level = i + 1;
+            if (!locked) {
                 if (Config.SharedConfig.CurrentMode == 1 && Config.SharedConfig.RecordMode1 != null)
                 {
                     if (Config.SharedConfig.RecordMode1.Length > i)
                     {
                         // Each record stores the star count in its millions digit, e.g. 2031500
                         // gives 2 stars.
-                        levs.star = (Config.SharedConfig.RecordMode1[i] / 100 / 100) / 100;
+                        levelElement.star = (Config.SharedConfig.RecordMode1[i] / 100 / 100) / 100;
                     }
                 }
                 else if (Config.SharedConfig.CurrentMode == 2 && Config.SharedConfig.RecordMode2 != null)
                 {
                     if (Config.SharedConfig.RecordMode2.Length > i)
                     {
-                        levs.star = (Config.SharedConfig.RecordMode2[i] / 100 / 100) / 100;
+                        levelElement.star = (Config.SharedConfig.RecordMode2[i] / 100 / 100) / 100;
                     }
                 }
                 else if (Config.SharedConfig.CurrentMode == 3 && Config.SharedConfig.RecordMode3 != null && Config.SharedConfig.RecordMode3.Length > i)
                 {
-                    levs.star = (Config.SharedConfig.RecordMode3[i] / 100 / 100) / 100;
+                    levelElement.star = (Config.SharedConfig.RecordMode3[i] / 100 / 100) / 100;
                 }              
             }
             
-            levs.UpdateLevelElement();
+            levelElement.UpdateLevelElement();
 
             go.transform.parent = LevelsBack.transform;
             go.transform.localScale = new Vector3(0.013f, 0.013f, 0.01f);
@@ -228,7 +228,7 @@ public class LevelSelect : MonoBehaviour
             // positions in the same world units as x0 and dx.
             go.transform.localPosition = 100 * new Vector3(page * pageWidth + col * dx + x0, y0 + dy * row, 0);
 
-            levels[i] = levs;
+            levels[i] = levelElement;
         }
 
         // The active-level animation needs that element to exist; it is null here if the highest
@@ -242,36 +242,36 @@ public class LevelSelect : MonoBehaviour
 
     void FixedUpdate()
     {
-        Vector2 pos1 = Vector2.zero;
+        Vector2 screenPos = Vector2.zero;
 
         // Touch and mouse are compared with the previous frame to find begin, move and end
         // transitions; mouse is only checked when no touch starts.
         if (lastTouchCount == 0 && Input.touchCount > 0) {
             Touch touch = Input.GetTouch(0);
-            pos1 = touch.position;
+            screenPos = touch.position;
 
-            TouchBegun(pos1);
-            lastPos = pos1;
+            TouchBegun(screenPos);
+            lastPos = screenPos;
         } else if (Input.GetMouseButton(0) && lastMouseOn == false) {
             Vector3 mouse = Input.mousePosition;
 
-            pos1 = new Vector2(mouse.x, Input.mousePosition.y);
-            TouchBegun(pos1);
+            screenPos = new Vector2(mouse.x, Input.mousePosition.y);
+            TouchBegun(screenPos);
 
-            lastPos = pos1;
+            lastPos = screenPos;
         }
 
         if (lastTouchCount != 0 && Input.touchCount > 0) {
-            pos1 = Input.GetTouch(0).position;
-            TouchMoved(pos1);
-            lastPos = pos1;
+            screenPos = Input.GetTouch(0).position;
+            TouchMoved(screenPos);
+            lastPos = screenPos;
         } else if (Input.GetMouseButton(0) && lastMouseOn == true) {
             Vector3 mouse = Input.mousePosition;
 
-            pos1 = new Vector2(mouse.x, Input.mousePosition.y);
-            TouchMoved(pos1);
+            screenPos = new Vector2(mouse.x, Input.mousePosition.y);
+            TouchMoved(screenPos);
 
-            lastPos = pos1;
+            lastPos = screenPos;
 
         }
 
@@ -293,11 +293,11 @@ public class LevelSelect : MonoBehaviour
         }
     }
 
-    public void TouchBegun(Vector2 pos1) {
+    public void TouchBegun(Vector2 screenPos) {
 
         // The same world point is used for hit tests, drag distance and the grid maths in
         // HandleClickLevel.
-        Vector3 pos = Camera.allCameras[0].ScreenToWorldPoint(pos1);
+        Vector3 pos = Camera.allCameras[0].ScreenToWorldPoint(screenPos);
         RaycastHit2D hit = Physics2D.Raycast(pos, Vector2.zero);
 
         if(hit && hit.transform.gameObject.name == "btnBack") {
@@ -361,8 +361,8 @@ public class LevelSelect : MonoBehaviour
         touchBeginTime = Time.time;
     }
 
-    public void TouchMoved(Vector2 pos1) {
-        Vector3 pos = Camera.allCameras[0].ScreenToWorldPoint(pos1);
+    public void TouchMoved(Vector2 screenPos) {
+        Vector3 pos = Camera.allCameras[0].ScreenToWorldPoint(screenPos);
 
         if(!isTouchDraging) {
             return;
@@ -377,8 +377,8 @@ public class LevelSelect : MonoBehaviour
         
     }
 
-    public void TouchEnded(Vector2 pos1) {
-        Vector3 pos = Camera.allCameras[0].ScreenToWorldPoint(pos1);
+    public void TouchEnded(Vector2 screenPos) {
+        Vector3 pos = Camera.allCameras[0].ScreenToWorldPoint(screenPos);
 
         if(!isTouchDraging) {
             return;

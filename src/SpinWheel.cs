@@ -41,8 +41,10 @@ public class SpinWheel : MonoBehaviour {
 			speed += force;
 		}else{
 			if(speed<0.1f){
-				int lefttest=((int)(totalAngle*100)+2750)%4500;
-				if(lefttest<1000){
+				// Hundredths of a degree past the point 5 degrees before a sector's edge: under 1000, the
+				// pointer is within 5 degrees of the edge and is nudged on rather than stopped there.
+				int edgeOffset=((int)(totalAngle*100)+2750)%4500;
+				if(edgeOffset<1000){
 					speed*=1.03f;
 				}else{
 					speed=0f;

@@ -188,49 +188,49 @@ public class StorePage : MonoBehaviour
         Valid = false;
         GameObject goToolbar=GameObject.Find("ToolBar");
 		if(goToolbar!=null){
-			ToolBar TB=goToolbar.GetComponent<ToolBar>();
+			ToolBar toolBar=goToolbar.GetComponent<ToolBar>();
 	
-			TB.BombNumber+=nBombBought;
-			TB.HintNumber+=nHintBought;
-			TB.RefreshNumber+=nRefreshBought;
+			toolBar.BombNumber+=nBombBought;
+			toolBar.HintNumber+=nHintBought;
+			toolBar.RefreshNumber+=nRefreshBought;
 
 			Playground.Instance.IsShowingStorePage=false;
 			Playground.Instance.Mask.enabled=false;
 			
 			GameObject goAddTimeLabel=GameObject.Find("AddTimeLabel");
 			if(goAddTimeLabel!=null){
-				UILabel vAddTimeLabel=goAddTimeLabel.GetComponent<UILabel>();
-				if(vAddTimeLabel!=null){
-					vAddTimeLabel.text=Config.SharedConfig.MyAddTime.ToString();
+				UILabel addTimeLabel=goAddTimeLabel.GetComponent<UILabel>();
+				if(addTimeLabel!=null){
+					addTimeLabel.text=Config.SharedConfig.MyAddTime.ToString();
 				}
 			}
 		}else{
 			GameObject goMainMenu=GameObject.Find("bg");
 			if(goMainMenu!=null){
-				MainMenu gMainMenu=goMainMenu.GetComponent<MainMenu>();
-				if(gMainMenu!=null){
-					gMainMenu.currentPage=MainMenu.Page.Main;
-					gMainMenu.BackToHome();
+				MainMenu mainMenu=goMainMenu.GetComponent<MainMenu>();
+				if(mainMenu!=null){
+					mainMenu.currentPage=MainMenu.Page.Main;
+					mainMenu.BackToHome();
 				}
 			}else{
-				GameObject vGameScene=GameObject.Find("GameScene");
-				GameScene G=vGameScene.GetComponent<GameScene>();
-				G.gamePools.gameObject.SetActive(true);
-				G.backgroundTiles.SetActive(true);
+				GameObject goGameScene=GameObject.Find("GameScene");
+				GameScene gameScene=goGameScene.GetComponent<GameScene>();
+				gameScene.gamePools.gameObject.SetActive(true);
+				gameScene.backgroundTiles.SetActive(true);
 				if(GameScene.lastButton==1){
-					G.OnBooster1ButtonPressed();
+					gameScene.OnBooster1ButtonPressed();
 				}
 				if(GameScene.lastButton==2){
-					G.OnBooster2ButtonPressed();
+					gameScene.OnBooster2ButtonPressed();
 				}
 				if(GameScene.lastButton==3){
-					G.OnBooster3ButtonPressed();
+					gameScene.OnBooster3ButtonPressed();
 				}
 				if(GameScene.lastButton==4){
-					G.OnBooster4ButtonPressed();
+					gameScene.OnBooster4ButtonPressed();
 				}
 				if(GameScene.lastButton==5){
-					G.OpenNoMovesOrTimePopup();
+					gameScene.OpenNoMovesOrTimePopup();
 				}
 			}
 		}
@@ -356,8 +356,8 @@ public class StorePage : MonoBehaviour
 		
 		if(price!=0){
 			using(AndroidJavaClass UnityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer")){
-	            using(AndroidJavaObject androidJavaO = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity")){
-						androidJavaO.Call("doPay", price);
+	            using(AndroidJavaObject currentActivity = UnityPlayer.GetStatic<AndroidJavaObject>("currentActivity")){
+						currentActivity.Call("doPay", price);
 	            }
 			}
 		}

@@ -126,11 +126,11 @@ namespace LeaderBoards
 
             StringBuilder newLeaderListString = new StringBuilder();
 
-            foreach (Leader_Local newLeader1 in newLeaderList)
+            foreach (Leader_Local leader in newLeaderList)
             {
-                if (newLeader1 != null)
+                if (leader != null)
                 {
-                    newLeaderListString.Append(newLeader1.ToString() + "|");
+                    newLeaderListString.Append(leader.ToString() + "|");
                 }
             }
             // Drops the trailing '|'.

@@ -85,11 +85,11 @@ namespace LeaderBoards
 
                 // Rank is the number of rows with a strictly higher score, plus one. For example,
                 // 3 higher scores give rank 4, and equal scores share a rank.
-                BmobQuery query1 = new BmobQuery();
-                query1.WhereGreaterThan("Score", resp.Score);
-                query1.Count();
+                BmobQuery rankQuery = new BmobQuery();
+                rankQuery.WhereGreaterThan("Score", resp.Score);
+                rankQuery.Count();
 
-                LeaderBoardsManager.Instance.bmobUnity.Find<Leader_Online>(tableName, query1, (r, e) =>
+                LeaderBoardsManager.Instance.bmobUnity.Find<Leader_Online>(tableName, rankQuery, (r, e) =>
                 {
                     if (e != null)
                     {
@@ -170,9 +170,9 @@ namespace LeaderBoards
         /// </summary>
         private void CreateBmobData()
         {
-            Leader_Online leader_Online1 = new Leader_Online(LeaderBoardsManager.Instance.PlayerName, currentScore);
+            Leader_Online leader_Online = new Leader_Online(LeaderBoardsManager.Instance.PlayerName, currentScore);
 
-            LeaderBoardsManager.Instance.bmobUnity.Create(tableName, leader_Online1, (resp, exception) =>
+            LeaderBoardsManager.Instance.bmobUnity.Create(tableName, leader_Online, (resp, exception) =>
             {
                 if (exception != null)
                 {
