@@ -108,8 +108,7 @@ public class LevelData {
                 if (rawRecord.StartsWith("Mode"))
                 {
                     string subString = rawRecord.Replace("Mode", string.Empty).Trim();
-                    int num = int.Parse(subString);
-                    GameMode = (GameMode)num;
+                    GameMode = (GameMode)int.Parse(subString);
                     continue;
                 }
 
@@ -257,10 +256,10 @@ public class LevelData {
                         // A bare token's first character gives the type after trailing '.' or '_'
                         // are cut: '0'-'9' map to 0-9 and 'A' maps to 10, 'B' to 11.
                         string realEle = eles[j].TrimEnd(new char[] { '.', '_' });
-                        int value = (int)realEle[0] - 48;
+                        int value = realEle[0] - 48;
                         if (value >= 10)
                         {
-                            value = (int)realEle[0] - 65 + 10;
+                            value = realEle[0] - 65 + 10;
                         }
                         MapType[nRow * XMax + j] = value;
                     }

@@ -253,9 +253,7 @@ public class LevelSelect : MonoBehaviour
             TouchBegun(screenPos);
             lastPos = screenPos;
         } else if (Input.GetMouseButton(0) && lastMouseOn == false) {
-            Vector3 mouse = Input.mousePosition;
-
-            screenPos = new Vector2(mouse.x, Input.mousePosition.y);
+            screenPos = Input.mousePosition;
             TouchBegun(screenPos);
 
             lastPos = screenPos;
@@ -266,9 +264,7 @@ public class LevelSelect : MonoBehaviour
             TouchMoved(screenPos);
             lastPos = screenPos;
         } else if (Input.GetMouseButton(0) && lastMouseOn == true) {
-            Vector3 mouse = Input.mousePosition;
-
-            screenPos = new Vector2(mouse.x, Input.mousePosition.y);
+            screenPos = Input.mousePosition;
             TouchMoved(screenPos);
 
             lastPos = screenPos;

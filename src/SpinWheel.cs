@@ -93,7 +93,7 @@ public class SpinWheel : MonoBehaviour {
 		prizes[6]=Prize7;
 		prizes[7]=Prize8;
 		
-		prizeIndex = Mathf.RoundToInt(totalAngle/45) % 8;
+		prizeIndex = Mathf.RoundToInt(totalAngle/45) % prizes.Length;
 		if(prizeIndex==2){
 			Prize3.GetComponent<Animator>().Play("RetryShine");
 			spined=false;

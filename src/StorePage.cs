@@ -63,8 +63,7 @@ public class StorePage : MonoBehaviour
 		else 
 		{
 			if(Input.GetMouseButtonDown(0)) {
-				var tPosition=Input.mousePosition; 
-				touchPosition=new Vector2(tPosition.x,Input.mousePosition.y);
+				touchPosition=Input.mousePosition;
 			}
 		}
         if (Input.GetKeyDown(KeyCode.Escape))

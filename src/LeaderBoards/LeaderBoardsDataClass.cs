@@ -46,16 +46,14 @@ namespace LeaderBoards
             // Splits at the last comma, so names may contain commas: "a,b,120" gives name "a,b"
             // and score 120. A string with no comma or a non-numeric score throws.
             int separatorIndex = leaderStr.LastIndexOf(',');
-            Leader_Local leader = new Leader_Local(leaderStr.Substring(0, separatorIndex), int.Parse(leaderStr.Substring(separatorIndex + 1)));
-            return leader;
+            return new Leader_Local(leaderStr.Substring(0, separatorIndex), int.Parse(leaderStr.Substring(separatorIndex + 1)));
         }
 
         //自定义类型转字符串，用某个符号拼接玩家名和分数
         public override string ToString()
         {
             // Must stay in the format ParseLeader reads: name, comma, score.
-            string str = this.PlayerName + "," + this.Score.ToString();
-            return str;
+            return this.PlayerName + "," + this.Score.ToString();
         }
     }
     /*
